@@ -7,8 +7,8 @@ namespace RALSABEX{
     public class URWI2_ME{
 #region 通信状態
         /// <summary>
-        /// Static, so every URWI2_ME instance shares one device handle. A second Initialize from
-        /// any instance replaces it for all of them.
+        /// Static, so every URWI2_ME instance shares one device handle. A second successful
+        /// Initialize from any instance replaces it for all of them.
         /// </summary>
         static private int hURW;
         /// <summary>
@@ -378,14 +378,16 @@ namespace RALSABEX{
             // h. This is why the method is unsafe and the project needs unsafe code enabled.
             IntPtr ptr = new IntPtr(&h);
             int rc = URWI2_Initialize(ptr);
-            // The handle is stored whatever rc is. A failed Initialize therefore still replaces
-            // hURW, and later commands use that value.
-            hURW = h;
+            // The handle is stored only on success. A failed Initialize keeps hURW, so the device
+            // opened earlier can still be used and terminated.
+            if(rc == 0){
+                hURW = h;
+            }
             return rc;
         }
         
         public void Terminate(){
-            // hURW keeps its value after this call. Only a new Initialize replaces it.
+            // hURW keeps its value after this call. Only a successful Initialize replaces it.
             URWI2_Terminate(hURW);
         }
 #endregion

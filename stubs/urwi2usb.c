@@ -161,6 +161,9 @@ int URWI2_Initialize(int *ph)
 {
     int i;
 
+    /* the reader is held by the earlier open until that one is terminated */
+    if (opened)
+        return ERR_COMM_PIPE;
     memset(tags, 0, sizeof tags);
     for (i = 0; i < 2; i++) {
         static const unsigned char uid[8] = { 0x00, 0x00, 0x00, 0x00, 0x00, 0x01, 0x04, 0xE0 };

@@ -44,6 +44,9 @@ namespace RALSABEX.Tests
         {
             dynamic reader = Open(wrapper);
             byte[] resp;
+            // A second open fails while the reader is held, and the first connection goes on.
+            Assert.Equal(-111, (int)reader.Initialize());
+            Assert.Equal(0, (int)reader.ReadSingleBlock(Addressed, TagA, 0, out resp));
             reader.Terminate();
             Assert.Equal(-111, (int)reader.ReadSingleBlock(Addressed, TagA, 0, out resp));
             Assert.Null(resp);
