@@ -149,12 +149,9 @@ namespace RALSABEX
         /// </returns>
         public int Initialize()
         {
-            Int32 e;
-
             // Nothing here guards against a second call. The one-call rule in the remarks is left
             // to the caller.
-            e = URWI2.UI2_Initialize();
-            return e;
+            return URWI2.UI2_Initialize();
         }
         /// <summary>
         /// デバイス接続解除
@@ -166,10 +163,8 @@ namespace RALSABEX
         /// </remarks>
         public void Terminate()
         {
-            Int32 e;
-
             // The driver's result is discarded, so the caller cannot detect a failed disconnect.
-            e = URWI2.UI2_Terminate();
+            URWI2.UI2_Terminate();
         }
 
         /// <summary>
@@ -278,12 +273,9 @@ namespace RALSABEX
         /// <returns>0:正常終了 -1超:RFIDチップエラーLock済等,～-100:USB通信ERR</returns>
         public int StayQuiet(byte flag, byte[] uid)
         {
-            Int32 code;
-
             // Unlike the other tag commands, this one fetches no response frame. Only the status
             // code comes back.
-            code = URWI2.UI2_StayQuiet(flag, uid);
-            return code;
+            return URWI2.UI2_StayQuiet(flag, uid);
         }
 
         /// <summary>

@@ -453,8 +453,7 @@ namespace RALSABEX{
         /// status code alone.
         /// </summary>
         public int StayQuiet(byte flag, byte[] uid){
-            int status = URWI2_StayQuiet(hURW, flag, uid);
-            return status;
+            return URWI2_StayQuiet(hURW, flag, uid);
         }
         
         /// <summary>
