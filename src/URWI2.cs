@@ -181,7 +181,7 @@ namespace RALSABEX
         ///
         public void GetRcvbuff(out byte[] Resp)
         {
-            int j;
+            int len;
 
             Resp = null;
 
@@ -189,8 +189,8 @@ namespace RALSABEX
             // sized from this value before the copy. This method does not check any status: the
             // remarks call for a preceding successful command, and a length of 0 gives an empty
             // array, not null.
-            j = URWI2.UI2_GetRcvLength();
-            Resp = new Byte[j];
+            len = URWI2.UI2_GetRcvLength();
+            Resp = new Byte[len];
             URWI2.UI2_GetRcvbuff2(Resp);
         }
 
@@ -234,7 +234,7 @@ namespace RALSABEX
                             , out byte[] Resp)
         {
             Int32 code;
-            Int32 j;
+            Int32 len;
             
             code = 0;
             // Resp stays null unless the command returns 0, so callers must test the code before
@@ -256,8 +256,8 @@ namespace RALSABEX
                 // The driver keeps only the frame of the most recent successful exchange, so this
                 // fetch has to follow the command directly. Running another command in between
                 // would replace the reply that belongs to this call.
-                j = URWI2.UI2_GetRcvLength();
-                Resp = new Byte[j];
+                len = URWI2.UI2_GetRcvLength();
+                Resp = new Byte[len];
                 URWI2.UI2_GetRcvbuff2(Resp);
             }
             return code;
@@ -292,7 +292,7 @@ namespace RALSABEX
                                   , out byte[] Resp)
         {
             Int32 code;
-            Int32 j;
+            Int32 len;
 
             code = 0;
             Resp = null;
@@ -303,8 +303,8 @@ namespace RALSABEX
 
             if (code == 0)
             {
-                j = URWI2.UI2_GetRcvLength();
-                Resp = new Byte[j];
+                len = URWI2.UI2_GetRcvLength();
+                Resp = new Byte[len];
                 URWI2.UI2_GetRcvbuff2(Resp);
             }
             return code;
@@ -325,7 +325,7 @@ namespace RALSABEX
                 , out byte[] Resp)
         {
             Int32 code;
-            Int32 j;
+            Int32 len;
 
             code = 0;
             Resp = null;
@@ -336,8 +336,8 @@ namespace RALSABEX
 
             if (code == 0)
             {
-                j = URWI2.UI2_GetRcvLength();
-                Resp = new Byte[j];
+                len = URWI2.UI2_GetRcvLength();
+                Resp = new Byte[len];
                 URWI2.UI2_GetRcvbuff2(Resp);
             }
             return code;
@@ -357,7 +357,7 @@ namespace RALSABEX
             , out byte[] Resp)
         {
             Int32 code;
-            Int32 j;
+            Int32 len;
 
             code = 0;
             Resp = null;
@@ -367,8 +367,8 @@ namespace RALSABEX
 
             if (code == 0)
             {
-                j = URWI2.UI2_GetRcvLength();
-                Resp = new Byte[j];
+                len = URWI2.UI2_GetRcvLength();
+                Resp = new Byte[len];
                 URWI2.UI2_GetRcvbuff2(Resp);
             }
             return code;
@@ -389,7 +389,7 @@ namespace RALSABEX
                             , out byte[] Resp)
         {
             Int32 code;
-            Int32 j;
+            Int32 len;
 
             code = 0;
             Resp = null;
@@ -400,8 +400,8 @@ namespace RALSABEX
 
             if (code == 0)
             {
-                j = URWI2.UI2_GetRcvLength();
-                Resp = new Byte[j];
+                len = URWI2.UI2_GetRcvLength();
+                Resp = new Byte[len];
                 URWI2.UI2_GetRcvbuff2(Resp);
             }
             return code;
@@ -420,7 +420,7 @@ namespace RALSABEX
                             , out byte[] Resp)
         {
             Int32 code;
-            Int32 j;
+            Int32 len;
 
             code = 0;
             Resp = null;
@@ -430,8 +430,8 @@ namespace RALSABEX
 
             if (code == 0)
             {
-                j = URWI2.UI2_GetRcvLength();
-                Resp = new Byte[j];
+                len = URWI2.UI2_GetRcvLength();
+                Resp = new Byte[len];
                 URWI2.UI2_GetRcvbuff2(Resp);
             }
             return code;
@@ -450,7 +450,7 @@ namespace RALSABEX
                             , out byte[] Resp)
         {
             Int32 code;
-            Int32 j;
+            Int32 len;
 
             code = 0;
             Resp = null;
@@ -459,8 +459,8 @@ namespace RALSABEX
 
             if (code == 0)
             {
-                j = URWI2.UI2_GetRcvLength();
-                Resp = new Byte[j];
+                len = URWI2.UI2_GetRcvLength();
+                Resp = new Byte[len];
                 URWI2.UI2_GetRcvbuff2(Resp);
             }
             return code;
@@ -480,7 +480,7 @@ namespace RALSABEX
             , out byte[] Resp)
         {
             Int32 code;
-            Int32 j;
+            Int32 len;
 
             code = 0;
             Resp = null;
@@ -490,8 +490,8 @@ namespace RALSABEX
 
             if (code == 0)
             {
-                j = URWI2.UI2_GetRcvLength();
-                Resp = new Byte[j];
+                len = URWI2.UI2_GetRcvLength();
+                Resp = new Byte[len];
                 URWI2.UI2_GetRcvbuff2(Resp);
             }
             return code;
@@ -511,7 +511,7 @@ namespace RALSABEX
             , out byte[] Resp)
         {
             Int32 code;
-            Int32 j;
+            Int32 len;
 
             code = 0;
             Resp = null;
@@ -520,8 +520,8 @@ namespace RALSABEX
 
             if (code == 0)
             {
-                j = URWI2.UI2_GetRcvLength();
-                Resp = new Byte[j];
+                len = URWI2.UI2_GetRcvLength();
+                Resp = new Byte[len];
                 URWI2.UI2_GetRcvbuff2(Resp);
             }
             return code;
@@ -542,7 +542,7 @@ namespace RALSABEX
                             , out byte[] Resp)
         {
             Int32 code;
-            Int32 j;
+            Int32 len;
 
             code = 0;
             Resp = null;
@@ -552,8 +552,8 @@ namespace RALSABEX
 
             if (code == 0)
             {
-                j = URWI2.UI2_GetRcvLength();
-                Resp = new Byte[j];
+                len = URWI2.UI2_GetRcvLength();
+                Resp = new Byte[len];
                 URWI2.UI2_GetRcvbuff2(Resp);
             }
             return code;
@@ -572,7 +572,7 @@ namespace RALSABEX
                             ,out byte[] Resp)
         {
             Int32 code;
-            Int32 j;
+            Int32 len;
 
             code = 0;
             Resp = null;
@@ -581,8 +581,8 @@ namespace RALSABEX
 
             if (code == 0)
             {
-                j = URWI2.UI2_GetRcvLength();
-                Resp = new Byte[j];
+                len = URWI2.UI2_GetRcvLength();
+                Resp = new Byte[len];
                 URWI2.UI2_GetRcvbuff2(Resp);
             }
             return code;
@@ -603,7 +603,7 @@ namespace RALSABEX
             , out byte[] Resp)
         {
             Int32 code;
-            Int32 j;
+            Int32 len;
 
             code = 0;
             Resp = null;
@@ -613,8 +613,8 @@ namespace RALSABEX
 
             if (code == 0)
             {
-                j = URWI2.UI2_GetRcvLength();
-                Resp = new Byte[j];
+                len = URWI2.UI2_GetRcvLength();
+                Resp = new Byte[len];
                 URWI2.UI2_GetRcvbuff2(Resp);
             }
             return code;
@@ -630,7 +630,7 @@ namespace RALSABEX
         public int Control(byte io, out byte[] Resp)
         {
             Int32 code;
-            Int32 j;
+            Int32 len;
 
             code = 0;
             Resp = null;
@@ -641,8 +641,8 @@ namespace RALSABEX
 
             if (code == 0)
             {
-                j = URWI2.UI2_GetRcvLength();
-                Resp = new Byte[j];
+                len = URWI2.UI2_GetRcvLength();
+                Resp = new Byte[len];
                 URWI2.UI2_GetRcvbuff2(Resp);
             }
             return code;
@@ -668,7 +668,7 @@ namespace RALSABEX
                                  out byte[] Resp)
         {
             Int32 code;
-            Int32 j;
+            Int32 len;
 
             code = 0;
             Resp = null;
@@ -679,8 +679,8 @@ namespace RALSABEX
 
             if (code == 0)
             {
-                j = URWI2.UI2_GetRcvLength();
-                Resp = new Byte[j];
+                len = URWI2.UI2_GetRcvLength();
+                Resp = new Byte[len];
                 URWI2.UI2_GetRcvbuff2(Resp);
             }
             return code;
@@ -700,7 +700,7 @@ namespace RALSABEX
                               , out byte[] Resp)
         {
             Int32 code;
-            Int32 j;
+            Int32 len;
 
             code = 0;
             Resp = null;
@@ -711,8 +711,8 @@ namespace RALSABEX
 
             if (code == 0)
             {
-                j = URWI2.UI2_GetRcvLength();
-                Resp = new Byte[j];
+                len = URWI2.UI2_GetRcvLength();
+                Resp = new Byte[len];
                 URWI2.UI2_GetRcvbuff2(Resp);
             }
             return code;
@@ -732,7 +732,7 @@ namespace RALSABEX
                               , out byte[] Resp)
         {
             Int32 code;
-            Int32 j;
+            Int32 len;
 
             code = 0;
             Resp = null;
@@ -741,8 +741,8 @@ namespace RALSABEX
 
             if (code == 0)
             {
-                j = URWI2.UI2_GetRcvLength();
-                Resp = new Byte[j];
+                len = URWI2.UI2_GetRcvLength();
+                Resp = new Byte[len];
                 URWI2.UI2_GetRcvbuff2(Resp);
             }
             return code;
@@ -762,7 +762,7 @@ namespace RALSABEX
                               , out byte[] Resp)
         {
             Int32 code;
-            Int32 j;
+            Int32 len;
 
             code = 0;
             Resp = null;
@@ -771,8 +771,8 @@ namespace RALSABEX
 
             if (code == 0)
             {
-                j = URWI2.UI2_GetRcvLength();
-                Resp = new Byte[j];
+                len = URWI2.UI2_GetRcvLength();
+                Resp = new Byte[len];
                 URWI2.UI2_GetRcvbuff2(Resp);
             }
             return code;
@@ -792,7 +792,7 @@ namespace RALSABEX
                               , out byte[] Resp)
         {
             Int32 code;
-            Int32 j;
+            Int32 len;
 
             code = 0;
             Resp = null;
@@ -801,8 +801,8 @@ namespace RALSABEX
 
             if (code == 0)
             {
-                j = URWI2.UI2_GetRcvLength();
-                Resp = new Byte[j];
+                len = URWI2.UI2_GetRcvLength();
+                Resp = new Byte[len];
                 URWI2.UI2_GetRcvbuff2(Resp);
             }
             return code;
@@ -821,7 +821,7 @@ namespace RALSABEX
                                        , out byte[] Resp)
         {
             Int32 code;
-            Int32 j;
+            Int32 len;
 
             code = 0;
             Resp = null;
@@ -831,8 +831,8 @@ namespace RALSABEX
 
             if (code == 0)
             {
-                j = URWI2.UI2_GetRcvLength();
-                Resp = new Byte[j];
+                len = URWI2.UI2_GetRcvLength();
+                Resp = new Byte[len];
                 URWI2.UI2_GetRcvbuff2(Resp);
             }
             return code;
